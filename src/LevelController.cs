@@ -1,0 +1,36 @@
+using UnityEngine;
+
+
+public class LevelController : MonoBehaviour
+{
+
+  [SerializeField]
+  private Transform _levelPrefab;
+  public GameObject Key;
+
+
+  private MessController _messController;
+
+
+  public void Awake()
+  {
+    _messController = GameObject.FindGameObjectWithTag("MessController").GetComponent<MessController>();
+  }
+
+
+  /// <summary>
+  /// Appends the next section 10 units right of this one and keeps at most two entries in Levels,
+  /// dropping the oldest reference.
+  /// </summary>
+  public void OpenGate()
+  {
+    var level = Instantiate(_levelPrefab);
+    level.transform.position = new Vector3(transform.position.x + 10f, transform.position.y);
+    _messController.Levels.Add(level.gameObject);
+    if (_messController.Levels.Count > 2)
+    {
+      _messController.Levels.RemoveAt(0);
+    }
+
+  }
+}
