@@ -1,5 +1,4 @@
-// The start: builds the two scenes as the Unity editor's scene files would hold them, runs one frame
-// of 0.5 s for each line typed and prints what the screen would show.
+// The start: builds the scenes as the editor would hold them, runs a frame a typed line, prints the screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +18,6 @@ public static class Program
   {
     Register();
     Engine.Load("MainMenu");
-    Console.WriteLine("Type keys as KeyCode names them (RightArrow, W, Return, Escape, Space), click Start or click About.");
     Console.WriteLine("1 and 2 players, # wall, * lit wall, o food, k key, | gate, E enemy");
     for (string line; !Engine.Quit && (line = Console.ReadLine()) != null;)
     {
@@ -58,17 +56,17 @@ public static class Program
     };
     Engine.Scenes["MainScene"] = () =>
     {
-      var mess = At(0f, 0f).Add<MessController>();
+      var mess = At(0, 0).Add<MessController>();
       mess.gameObject.tag = "MessController";
-      var food = At(0f, 0f);
+      var food = At(0, 0);
       Set(food.Add<Food>(), ("_value", 20f), ("_foodSprites", Enumerable.Range(0, 6).Select(i => new Sprite()).ToList()));
       food.Add<SpriteRenderer>();
       food.Add<Collider2D>();
-      var wall = At(0f, 0f);
+      var wall = At(0, 0);
       wall.tag = "Wall";
       wall.Add<SpriteRenderer>();
       wall.Add<Collider2D>().size = 2f;
-      At(0f, 0f, wall).Add<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
+      At(0, 0, wall).Add<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
       Engine.Prefab(food);
       Engine.Prefab(wall);
       // Twin section prefabs name each other as the next: a prefab naming itself would get its own copy.
@@ -76,16 +74,16 @@ public static class Program
       Set(sections[0], ("_levelPrefab", sections[1].transform));
       Set(sections[1], ("_levelPrefab", sections[0].transform));
       mess.Levels = new List<GameObject> { UnityEngine.Object.Instantiate(sections[0].transform).gameObject };
-      GameOver = At(0f, 0f);
+      GameOver = At(0, 0);
       GameOver.SetActive(false);
-      Music = At(0f, 0f).Add<AudioSource>();
+      Music = At(0, 0).Add<AudioSource>();
       Music.Play();
-      Death = At(0f, 0f).Add<AudioSource>();
+      Death = At(0, 0).Add<AudioSource>();
       Player1 = Player(5f, true);
       Player2 = Player(4f, false);
       Player1.OtherPlayer = Player2.gameObject;
       Player2.OtherPlayer = Player1.gameObject;
-      var enemy = At(0f, 9f);
+      var enemy = At(0, 9);
       enemy.Add<Collider2D>();
       Set(enemy.Add<Enemy>(), ("_gameOverScreen", GameOver), ("_deathAudio", Death), ("_backgroundAudio", Music));
       Camera = At(4.5f, 0f).transform;
@@ -115,12 +113,12 @@ public static class Program
   /// </summary>
   private static LevelController Section(GameObject food, GameObject wall)
   {
-    var section = At(0f, 0f);
-    var gate = At(10f, 0f, section);
+    var section = At(0, 0);
+    var gate = At(10, 0, section);
     gate.tag = "Gate";
-    Set(At(0f, 0f, section).Add<FoodSpawner>(), ("_spawnTime", 1f), ("_food", food.transform));
-    Set(At(0f, 0f, section).Add<WallSpawner>(), ("_wall", wall.transform));
-    var key = At(0f, 0f, section);
+    Set(At(0, 0, section).Add<FoodSpawner>(), ("_spawnTime", 1f), ("_food", food.transform));
+    Set(At(0, 0, section).Add<WallSpawner>(), ("_wall", wall.transform));
+    var key = At(0, 0, section);
     key.Add<Collider2D>();
     Set(key.Add<Key>(), ("_gate", gate));
     var level = section.Add<LevelController>();

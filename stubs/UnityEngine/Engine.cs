@@ -5,9 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine;
 
-/// <summary>
-/// The host's part: scenes, frames, invokes, triggers and destruction.
-/// </summary>
 public static class Engine
 {
   public static Dictionary<string, System.Action> Scenes = new();
@@ -55,14 +52,12 @@ public static class Engine
       _invokes[i] = invoke;
     }
     var colliders = Objects.Where(g => g.activeSelf).Select(g => g.GetComponent<Collider2D>()).Where(c => c != null).ToList();
-    var touching = new HashSet<(Collider2D, Collider2D)>();
-    foreach (var body in colliders.Where(c => c.GetComponent<Rigidbody2D>() != null))
-      foreach (var other in colliders.Where(c => c != body && Overlap(body, c)))
-        touching.Add((body, other));
-    foreach (var pair in touching.Except(_touching))
-      Touch(pair, "OnTriggerEnter2D");
-    foreach (var pair in _touching.Except(touching))
-      Touch(pair, "OnTriggerExit2D");
+    var touching = colliders.Where(c => c.GetComponent<Rigidbody2D>() != null).SelectMany(body => colliders
+      .Where(c => c != body && Overlap(body, c)).SelectMany(c => new[] { (body, c), (c, body) })).ToHashSet();
+    foreach (var (a, b) in touching.Except(_touching))
+      Tell(a, "OnTriggerEnter2D", b);
+    foreach (var (a, b) in _touching.Except(touching))
+      Tell(a, "OnTriggerExit2D", b);
     _touching = touching;
     foreach (var g in _doomed.SelectMany(Tree).ToList())
     {
@@ -92,9 +87,6 @@ public static class Engine
   private static void Send(object behaviour, string message, params object[] args) =>
     behaviour.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(behaviour, args);
 
-  /// <summary>
-  /// Colliders are squares of their size around their objects.
-  /// </summary>
   private static bool Overlap(Collider2D a, Collider2D b)
   {
     var d = a.transform.position - b.transform.position;
@@ -102,11 +94,8 @@ public static class Engine
     return Mathf.Abs(d.x) < reach && Mathf.Abs(d.y) < reach;
   }
 
-  private static void Touch((Collider2D a, Collider2D b) pair, string message)
-  {
-    Behaviours(new[] { pair.a.gameObject }).ForEach(b => Send(b, message, pair.b));
-    Behaviours(new[] { pair.b.gameObject }).ForEach(b => Send(b, message, pair.a));
-  }
+  private static void Tell(Collider2D to, string message, Collider2D other) =>
+    Behaviours(new[] { to.gameObject }).ForEach(b => Send(b, message, other));
 }
 
 public class Object
@@ -136,7 +125,6 @@ public class Object
     var copy = new GameObject { tag = g.tag };
     copy.SetActive(g.activeSelf);
     copy.transform.position = g.transform.position;
-    copy.transform.localScale = g.transform.localScale;
     copy.transform.SetParent(parent);
     map[g] = copy;
     map[g.transform] = copy.transform;
@@ -151,9 +139,6 @@ public class Object
 
   private static Object Live(Object o) => o is null || o._destroyed ? null : o;
 
-  /// <summary>
-  /// A destroyed object equals null.
-  /// </summary>
   public static bool operator ==(Object a, Object b) => ReferenceEquals(Live(a), Live(b));
   public static bool operator !=(Object a, Object b) => !(a == b);
 }

@@ -111,9 +111,6 @@ public class Collider2D : Component
   public float size = 1f;
 }
 
-/// <summary>
-/// The host's mark of a body: triggers fire only where one of the two objects has one.
-/// </summary>
 public class Rigidbody2D : Component
 {
 }
