@@ -28,6 +28,7 @@ public static class Engine
     Objects = new();
     _invokes.Clear();
     _touching.Clear();
+    _sent.Clear();
     Scenes[name]();
     Once(Objects, "Awake");
     Once(Objects, "Start");
