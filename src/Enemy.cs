@@ -11,12 +11,13 @@ public class Enemy : MonoBehaviour
 
 
   /// <summary>
-  /// Any collider entering the trigger ends the game; the other's type is never checked.
+  /// Any collider entering the trigger is taken to be a player and ends the game for both.
   /// </summary>
   public void OnTriggerEnter2D(Collider2D other)
   {
     _gameOverScreen.SetActive(true);
     _backgroundAudio.Stop();
     _deathAudio.Play();
+    other.gameObject.GetComponent<PlayerController>().CanMove = false;
   }
 }

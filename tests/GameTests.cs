@@ -242,6 +242,8 @@ public class GameTests
     Assert.True(Program.GameOver.activeSelf);
     Assert.False(Program.Music.isPlaying);
     Assert.True(Program.Death.isPlaying);
+    Frame(KeyCode.S);
+    Assert.Equal("0,9", Cell(P2));
   }
 
   [Fact]

@@ -94,9 +94,6 @@ public static class Mathf
 
 public class AudioSource : Component
 {
-  /// <summary>
-  /// The host's view of whether it is heard.
-  /// </summary>
   public bool isPlaying;
   public void Play() => isPlaying = true;
   public void Stop() => isPlaying = false;
@@ -105,9 +102,6 @@ public class AudioSource : Component
 
 public class Collider2D : Component
 {
-  /// <summary>
-  /// The host's side of its square.
-  /// </summary>
   public float size = 1f;
 }
 
