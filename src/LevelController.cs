@@ -20,7 +20,7 @@ public class LevelController : MonoBehaviour
 
   /// <summary>
   /// Appends the next section 10 units right of this one and keeps at most two entries in Levels,
-  /// dropping the oldest reference.
+  /// destroying the oldest section.
   /// </summary>
   public void OpenGate()
   {
@@ -29,6 +29,7 @@ public class LevelController : MonoBehaviour
     _messController.Levels.Add(level.gameObject);
     if (_messController.Levels.Count > 2)
     {
+      Destroy(_messController.Levels[0]);
       _messController.Levels.RemoveAt(0);
     }
 

@@ -13,7 +13,7 @@ public static class Engine
   public static bool Quit;
   internal static string _pending;
   internal static float _now;
-  internal static List<(object behaviour, string method, float next, float rate)> _invokes = new();
+  internal static List<(MonoBehaviour behaviour, string method, float next, float rate)> _invokes = new();
   internal static List<GameObject> _doomed = new();
   private static HashSet<(object, string)> _sent = new();
   private static HashSet<(Collider2D, Collider2D)> _touching = new();
@@ -66,6 +66,7 @@ public static class Engine
       g._destroyed = true;
     }
     _doomed.Clear();
+    _invokes.RemoveAll(i => i.behaviour.gameObject._destroyed);
     if (_pending != null)
       Load(_pending);
     Once(Objects, "Start");
