@@ -21,13 +21,13 @@ public class WallSpawner : MonoBehaviour
   private void SpawnWall()
   {
     int x = (int)transform.parent.position.x;
-    Transform food = Instantiate(_wall);
+    Transform wall = Instantiate(_wall);
     // Columns 0 to 8 and rows 1 to 8 relative to the section, leaving row 0, row 9 and column 9
     // free.
     int xRandom = Random.Range(x, x + 9);
     int yRandom = Random.Range(1, 9);
 
-    food.SetParent(transform.parent);
-    food.transform.position = new Vector3(xRandom, yRandom, -1f);
+    wall.SetParent(transform.parent);
+    wall.transform.position = new Vector3(xRandom, yRandom, -1f);
   }
 }
