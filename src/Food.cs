@@ -20,8 +20,7 @@ public class Food : MonoBehaviour
   /// </summary>
   public void Awake()
   {
-    float foodScale;
-    foodScale = Random.Range(0.3f, 0.6f);
+    float foodScale = Random.Range(0.3f, 0.6f);
     transform.localScale = new Vector3(foodScale, foodScale, foodScale);
     _value *= foodScale;
 

@@ -175,7 +175,7 @@ public class PlayerController : MonoBehaviour
       // The wall's first child sprite is shown while a player overlaps it and hidden again on
       // exit.
       other.transform.GetChild(0).GetComponent<SpriteRenderer>().color = Color.white;
-      float x = other.transform.position.x, y = other.transform.position.y;
+      float x = other.transform.position.x;
       if (x - transform.position.x >= 0)
         _smthRight = true;
       else
