@@ -44,7 +44,7 @@ public class FoodSpawner : MonoBehaviour
 
       foodTransform.SetParent(transform.parent);
       // z of -1 draws the food in front of the level tiles.
-      foodTransform.transform.position = new Vector3(xRandom, yRandom, -1f);
+      foodTransform.position = new Vector3(xRandom, yRandom, -1f);
       FoodCount += 1;
     }
   }

@@ -25,7 +25,7 @@ public class LevelController : MonoBehaviour
   public void OpenGate()
   {
     var level = Instantiate(_levelPrefab);
-    level.transform.position = new Vector3(transform.position.x + 10f, transform.position.y);
+    level.position = new Vector3(transform.position.x + 10f, transform.position.y);
     _messController.Levels.Add(level.gameObject);
     if (_messController.Levels.Count > 2)
     {

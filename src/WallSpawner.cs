@@ -28,6 +28,6 @@ public class WallSpawner : MonoBehaviour
     int yRandom = Random.Range(1, 9);
 
     wall.SetParent(transform.parent);
-    wall.transform.position = new Vector3(xRandom, yRandom, -1f);
+    wall.position = new Vector3(xRandom, yRandom, -1f);
   }
 }
